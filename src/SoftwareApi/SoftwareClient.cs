@@ -1,6 +1,5 @@
 using DaltaDor.Models;
 using DaltaDor.Models.Enumerations;
-using DaltaDor.Models.Interfaces;
 using DaltaDor.Models.Responses;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,9 @@
+namespace DaltaDor.Models.Enumerations
+{
+    public enum PlatformType
+    {
+        Windows,
+        Linux,
+        MacOS
+    }
+}
