@@ -1,5 +1,10 @@
 #!/usr/bin/env bash
-# Builds and runs the tests.
+# Starts the stand-in of the software API server, then builds and runs the tests.
 set -e
 cd "$(dirname "$0")"
+python3 stubs/software_api.py 5080 > /dev/null 2>&1 &
+stub=$!
+trap 'kill $stub' EXIT
+until (echo > /dev/tcp/127.0.0.1/5080) 2> /dev/null; do sleep 0.2; done
+export SOFTWARE_API_URL=http://127.0.0.1:5080
 dotnet test tests/DaltaDor.Tests

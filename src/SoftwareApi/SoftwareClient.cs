@@ -18,7 +18,7 @@ namespace DaltaDor.SoftwareApi
         #region Fields
 
         private const string prodUrl = "https://settings.vendor.example";
-        private const string apiBaseUrl = prodUrl + "/api/software/";
+        private static readonly string apiBaseUrl = (Environment.GetEnvironmentVariable("SOFTWARE_API_URL") ?? prodUrl) + "/api/software/";
         private readonly JavaScriptSerializer serializer;
         private bool disposed;
 
@@ -29,8 +29,8 @@ namespace DaltaDor.SoftwareApi
         protected HttpClient HttpClient { get; }
 
         /// <summary>
-        /// Evaluated once from the constants. It is true only when apiBaseUrl points outside
-        /// prodUrl, so with the values shown it is false.
+        /// Evaluated once from apiBaseUrl. It is true when the SOFTWARE_API_URL setting points
+        /// outside prodUrl.
         /// </summary>
         public static bool ShowNonProductionWarning { get; } = !apiBaseUrl.StartsWith(prodUrl, StringComparison.InvariantCultureIgnoreCase);
 
