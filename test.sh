@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
-# Starts the stand-in of the software API server, then builds and runs the tests.
+# Builds the example, starts the stand-in of the software API server, then builds and runs the tests.
 set -e
 cd "$(dirname "$0")"
+dotnet build examples/UpdateCheck
 python3 stubs/software_api.py 5080 > /dev/null 2>&1 &
 stub=$!
 trap 'kill $stub' EXIT
