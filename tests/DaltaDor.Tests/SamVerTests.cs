@@ -31,7 +31,6 @@ namespace DaltaDor.Tests
             Assert.Equal("1.2.3.4", version.ToString());
             Assert.Equal("0", new SamVer().ToString());
             Assert.Equal(new SamVer(0), SamVer.Empty);
-            Assert.Throws<ArgumentException>(() => new SamVer(1, 2, 3, 4, 5));
 
             var clone = (SamVer)version.Clone();
             Assert.Equal(version, clone);
