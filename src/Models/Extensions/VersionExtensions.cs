@@ -13,12 +13,12 @@ namespace DaltaDor.Models.Extensions
         /// </summary>
         public static int[] ToArrayVersion(this string version, bool ignoreNanParts)
         {
-            var parts = new List<int>();
             if (string.IsNullOrEmpty(version))
             {
-                return parts.ToArray();
+                return Array.Empty<int>();
             }
 
+            var parts = new List<int>();
             foreach (var part in version.Split('.'))
             {
                 if (int.TryParse(part, NumberStyles.None, CultureInfo.InvariantCulture, out var number))
