@@ -28,8 +28,7 @@ namespace DaltaDor.Models
 
         public static SamVer FromFile(string fileName)
         {
-            var VerInfo = FileVersionInfo.GetVersionInfo(fileName);
-            return new SamVer(VerInfo);
+            return new SamVer(FileVersionInfo.GetVersionInfo(fileName));
         }
 
         public static implicit operator string(SamVer obj) => obj.ToString();
