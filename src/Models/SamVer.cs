@@ -183,7 +183,7 @@ namespace DaltaDor.Models
             {
                 return $"{Major}.{Minor}.{Patch}";
             }
-            if ((Minor > 0) | twoDigitMin)
+            if (Minor > 0 || twoDigitMin)
             {
                 return $"{Major}.{Minor}";
             }
