@@ -67,8 +67,7 @@ namespace DaltaDor.SoftwareApi
             }
 
             uri.Query = query.ToString();
-            var url = uri.ToString();
-            var response = await HttpClient.GetAsync(url, cancellationToken);
+            var response = await HttpClient.GetAsync(uri.ToString(), cancellationToken);
             // A non-success status throws HttpRequestException before the body is read.
             response.EnsureSuccessStatusCode();
             var json = await response.Content.ReadAsStringAsync();
